@@ -1,0 +1,5 @@
+namespace wWP7
+{
+    //обработчик события статуса подключения
+    public delegate void StatusDeviceEventHandler(object sender, StatusChangeEventArgs ea);
+}

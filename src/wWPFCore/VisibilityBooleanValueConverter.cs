@@ -1,0 +1,36 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+
+namespace wWPFCore
+{
+    public class VisibilityBooleanValueConverter : IValueConverter
+    {
+        /// <summary>
+        /// Visible gives true and anything else gives false. A parameter of "true" inverts the
+        /// result. A parameter that cannot be parsed means no inversion, and a null value gives
+        /// false.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (value != null)
+            {
+                bool r;
+                bool.TryParse(parameter as string, out r);
+                var temp = (Visibility)value;
+
+                return r ? !(temp == Visibility.Visible) : temp == Visibility.Visible;
+            }
+
+            return false;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // The parameter is not read here, and false always maps to Collapsed, never Hidden.
+            if (value != null)
+                return (bool)value ? Visibility.Visible : Visibility.Collapsed;
+            return Visibility.Collapsed;
+        }
+    }
+}
