@@ -44,7 +44,7 @@ namespace wWPFCore
             // action is running.
             if (e.PropertyName == "EventArgs") //Action status change
             {
-                ProgressBar.Visibility = (enXapMngAction)((sender as AppEntry).EventArgs.Action) == enXapMngAction.NoneAction ? Visibility.Collapsed : Visibility.Visible;
+                ProgressBar.Visibility = (enXapMngAction)((sender as AppEntry).EventArgs.Action) == enXapMngAction.None ? Visibility.Collapsed : Visibility.Visible;
             }
             if (e.PropertyName == "Installed") //Action status change
             {

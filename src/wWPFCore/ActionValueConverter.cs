@@ -8,7 +8,7 @@ namespace wWPFCore
 {
     #region ActionValueConverter
     /// <summary>
-    /// Maps enXapMngAction to visibility, collapsing the element only for NoneAction.
+    /// Maps enXapMngAction to visibility, collapsing the element only for None.
     /// </summary>
     public class ActionValueConverter : IValueConverter
     {
@@ -18,7 +18,7 @@ namespace wWPFCore
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             if (value != null)
-                return (enXapMngAction)value == enXapMngAction.NoneAction ? Visibility.Collapsed : Visibility.Visible;
+                return (enXapMngAction)value == enXapMngAction.None ? Visibility.Collapsed : Visibility.Visible;
 
             // A null value returns a bool, not a Visibility, which a Visibility target cannot use.
             return false;

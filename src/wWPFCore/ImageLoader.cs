@@ -364,6 +364,20 @@ namespace wWPFCore {
 				get { return image; }
 			}
 			#endregion
+			#region methods
+
+			public void jt(Image value) {
+				image = value;
+			}
+
+			public void jt(Uri value) {
+				uriSource = value;
+			}
+
+			public Uri jt() {
+				return uriSource;
+			}
+			#endregion
 		}
 		#endregion
 		#region Nested type: ImageRequest
@@ -395,6 +409,28 @@ namespace wWPFCore {
 				get { return image; }
 			}
 			#endregion
+			#region methods
+
+			public void jx(WebRequest value) {
+				webRequest = value;
+			}
+
+			public void jx(Image value) {
+				image = value;
+			}
+
+			public void jx(Uri value) {
+				uriSource = value;
+			}
+
+			public WebRequest jx() {
+				return webRequest;
+			}
+
+			public Uri mk() {
+				return uriSource;
+			}
+			#endregion
 		}
 		#endregion
 		#region Nested type: LoadedImage
@@ -424,6 +460,32 @@ namespace wWPFCore {
 			/// <summary>Item for whom stream data is loaded.</summary>
 			public Image Image {
 				get { return image; }
+			}
+			#endregion
+			#region methods
+
+			public void kb(Image value) {
+				image = value;
+			}
+
+			public void kb(Uri value) {
+				uriSource = value;
+			}
+
+			public void kb(Stream value) {
+				stream = value;
+			}
+
+			public Uri mk() {
+				return uriSource;
+			}
+
+			public Stream mm() {
+				return stream;
+			}
+
+			public Image ml() {
+				return image;
 			}
 			#endregion
 		}

@@ -8,6 +8,12 @@ namespace wWPFCore
 {
     public partial class RelativeAnimatingContentControl : ContentControl
     {
+        private enum RelativeType
+        {
+            Width,
+            Height
+        }
+
         /// <summary>
         /// Last measured size. Zero is never stored here, so scaling never runs against an
         /// unmeasured control.
@@ -146,6 +152,16 @@ namespace wWPFCore
             }
 
             public abstract void Apply(double width, double height);
+
+            protected RelativeType GetRelativeType()
+            {
+                return this._relativeType;
+            }
+
+            private void SetRelativeType(RelativeType value)
+            {
+                this._relativeType = value;
+            }
         }
 
         private abstract class ScaledAnimation<T> : AnimationBase
@@ -236,6 +252,16 @@ namespace wWPFCore
             public FromAnimation(RelativeType relativeType, DoubleAnimation keyFrame) : base(relativeType, keyFrame)
             {
             }
+
+            protected override double ReadAnimationValue()
+            {
+                return this.GetTarget().From.Value;
+            }
+
+            protected override void WriteAnimationValue(double value)
+            {
+                this.GetTarget().From = value;
+            }
         }
 
         private sealed partial class ToAnimation : ScaledAnimation<DoubleAnimation>
@@ -243,12 +269,32 @@ namespace wWPFCore
             public ToAnimation(RelativeType relativeType, DoubleAnimation keyFrame) : base(relativeType, keyFrame)
             {
             }
+
+            protected override double ReadAnimationValue()
+            {
+                return this.GetTarget().To.Value;
+            }
+
+            protected override void WriteAnimationValue(double value)
+            {
+                this.GetTarget().To = value;
+            }
         }
 
         private sealed partial class KeyFrameAnimation : ScaledAnimation<DoubleKeyFrame>
         {
             public KeyFrameAnimation(RelativeType relativeType, DoubleKeyFrame keyFrame) : base(relativeType, keyFrame)
             {
+            }
+
+            protected override double ReadAnimationValue()
+            {
+                return this.GetTarget().Value;
+            }
+
+            protected override void WriteAnimationValue(double value)
+            {
+                this.GetTarget().Value = value;
             }
         }
     }
