@@ -18,9 +18,13 @@ namespace solvoNix
     {
         #region Members
         const string versionlist = @"http://updates.example/applications/appnameVersions.xml";
+        /// <summary>
+        /// Version list (a URL or a file) that every new VersionHelper reads.
+        /// </summary>
+        public static string VersionList = versionlist;
         string _updaterPath = Path.Combine(Environment.CurrentDirectory, "appname_Update.bat");
         string _url = string.Empty;
-        string _listFile = versionlist;
+        string _listFile = VersionList;
         #endregion
         #region CheckForNewVersion
         public VersionHelper() { }
@@ -117,7 +121,7 @@ namespace solvoNix
 
             using (TextWriter file = new StreamWriter(_updaterPath))
             {
-                file.WriteLine("copy \"" + destFileName + "\" \"");
+                file.WriteLine("copy \"" + destFileName + "\" \"" + Path.GetFileName(Assembly.GetEntryAssembly().Location) + "\"");
                 file.WriteLine("start " + Path.GetFileName(Assembly.GetEntryAssembly().Location));
             }
         }

@@ -61,7 +61,7 @@ namespace wWP7
                 if (Price > 0) line1 += " Price: " + Price;
                 if (PackageSize > 0) line1 += " Size: " + GetSizeAsString(PackageSize);
                 if (InstallSize > 0) line1 += @"/" + GetSizeAsString(InstallSize);
-                if (RatingCount > 0) line1 += " Size: " + (int)Rating + @"/5 (" + RatingCount;
+                if (RatingCount > 0) line1 += " Rating: " + (int)Rating + @"/5 (" + RatingCount;
                 return line1;
             }
         }
@@ -109,7 +109,7 @@ namespace wWP7
         public AppEntryEventArgs EventArgs
         {
             get { eventArgs.Guid = AppId; return eventArgs; }
-            set { eventArgs = value; OnPropertyChanged("Event"); }
+            set { eventArgs = value; OnPropertyChanged("EventArgs"); }
         }
 
         public string XapFileName

@@ -207,6 +207,7 @@ namespace wWP7
 
                 DispatcherHelper.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    foreach (AppEntry appEntry in appEntryList) items.Add(appEntry);
                 }
                 ), null);
             }

@@ -137,9 +137,9 @@ namespace wWP7
             // the parameters of a search already started.
             this.zuneParams = zuneParams;
 
-            // The synchronous download runs off the caller's thread so the UI stays responsive; no
-            // event is raised when it finishes, and a failed download or parse ends the thread
-            // with an unhandled exception.
+            // The synchronous download runs off the caller's thread so the UI stays responsive;
+            // CompletedAppEntryList is raised on that thread when the list is loaded, or with the
+            // error's message when the download or parse failed.
             System.Threading.ThreadStart threadStart = delegate
             {
                 System.Text.StringBuilder strParams = new System.Text.StringBuilder();
@@ -166,7 +166,10 @@ namespace wWP7
                 string _url = url + Search + Category + OrderBy + SubmitSearch;
                 // A fresh WebClient is used here so this blocking call does not conflict with the
                 // shared client's async detail requests.
-                GetAppEntryListDoNow(new WebClient().DownloadString(_url), zuneParams);
+                string errorMessage = string.Empty;
+                try { GetAppEntryListDoNow(new WebClient().DownloadString(_url), zuneParams); }
+                catch (Exception ex) { errorMessage = ex.Message; }
+                if (CompletedAppEntryList != null) CompletedAppEntryList(this, errorMessage);
             };
             System.Threading.Thread thread = new System.Threading.Thread(threadStart);
             thread.Start();
@@ -217,14 +220,14 @@ namespace wWP7
             {
                 try
                 {
-                    // With Cost "Free" only zero-priced apps are kept; any other Cost value,
-                    // including "Paid", keeps every app.
+                    // With Cost "Free" only zero-priced apps are kept, with "Paid" only priced
+                    // ones; any other Cost value keeps every app.
                     if (zuneParams.Cost == "Free" && a.Price == 0) //New added property
                     {
                         appEntryList.Add(a);
                     }
                     else {
-                        if (zuneParams.Cost != "Free")
+                        if (zuneParams.Cost != "Free" && (zuneParams.Cost != "Paid" || a.Price > 0))
                             appEntryList.Add(a);
                     }
                 }

@@ -75,8 +75,8 @@ namespace wWP7
 
         private string _Cost;
         /// <summary>
-        /// Only the value "Free" changes filtering; any other value returns both free and paid
-        /// apps.
+        /// "Free" keeps only free apps and "Paid" only priced ones; any other value returns both
+        /// free and paid apps.
         /// </summary>
         public string Cost
         {
