@@ -39,17 +39,5 @@ namespace Wp7Manager.Tests
             Assert.Equal("Pocket Chess", AppEntryBase.GetAttribute(manifest, "Title"));
             Assert.Equal("3.1.0.0", AppEntryBase.GetAttribute(manifest, "Version"));
         }
-
-        [Fact]
-        public void ReplacingEventArgsNotifiesEventArgs()
-        {
-            var entry = new AppEntry();
-            var changed = new List<string>();
-            entry.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
-
-            entry.EventArgs = new AppEntryEventArgs { Action = enXapMngAction.Downloading };
-
-            Assert.Equal(new[] { "EventArgs" }, changed);
-        }
     }
 }

@@ -175,9 +175,8 @@ namespace wWPFCore
                     //Recurse
                     if (header.Tag != null && (header.Tag as RemoteFileInfo).IsDirectory())
                     {
-                        // Only the last path segment is passed back to GetDirectories, so a nested
-                        // folder is listed by its bare name, not its full path from the root.
-                        string directory = Path.GetFileName((header.Tag as RemoteFileInfo).Name);
+                        // The folder's full path in the store is passed back to GetDirectories.
+                        string directory = (header.Tag as RemoteFileInfo).Name;
                         GetFilesAsHeaders(header, mIsfManager.GetDirectories(directory));
                     }
                 }
