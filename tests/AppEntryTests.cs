@@ -27,6 +27,7 @@ namespace Wp7Manager.Tests
         public void SizeIsShownInKbMbOrGb()
         {
             Assert.Equal("900  KB", AppEntryBase.GetSizeAsString(900));
+            Assert.Equal("1  MB", AppEntryBase.GetSizeAsString(1024));
             Assert.Equal("3  MB", AppEntryBase.GetSizeAsString(3 * 1024));
             Assert.Equal(1.5.ToString("f2") + "  GB", AppEntryBase.GetSizeAsString(3 * 512 * 1024));
         }

@@ -167,7 +167,7 @@ namespace wWP7
         {
             double number = size;
             string unit = " KB";
-            if (size > 1024)
+            if (size >= 1024)
             {
                 unit = " MB";
                 number = size / 1024;

@@ -386,7 +386,7 @@ namespace wWP7
                     {
                         String retVal = GetStringVal(el.Element(elementName));
                         if (!string.IsNullOrEmpty(retVal))
-                            retValue.Add(retVal.Replace(charsToRemove, string.Empty));
+                            retValue.Add(charsToRemove.Length == 0 ? retVal : retVal.Replace(charsToRemove, string.Empty));
                     }
                 }
 
