@@ -19,8 +19,8 @@ namespace Wp7Manager.Tests
                 ClientType = new List<string> { "WindowsPhone7", "WindowsPhone8" }
             };
 
-            Assert.Equal("1.2 Price: " + 0.99 + " Size: 512  KB/2  MB Rating: 4/5 (10", entry.Line1);
-            Assert.Equal(release.ToShortDateString() + "/" + update.ToShortDateString() + " (7 - 8", entry.Line2);
+            Assert.Equal("1.2 Price: " + 0.99 + " Size: 512  KB/2  MB Rating: 4/5 (10)", entry.Line1);
+            Assert.Equal(release.ToShortDateString() + "/" + update.ToShortDateString() + " (7 - 8)", entry.Line2);
         }
 
         [Fact]

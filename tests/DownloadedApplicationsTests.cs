@@ -38,5 +38,17 @@ namespace Wp7Manager.Tests
                 Assert.Empty(new DownloadedApplications(folder.Path).Items);
             }
         }
+
+        [Fact]
+        public void UnreadableListIsReportedAndKept()
+        {
+            using (var folder = new TempFolder())
+            {
+                string list = folder.File("downloaded.xml", "<ArrayOfAppEntry><AppEntry>");
+
+                Assert.ThrowsAny<Exception>(() => new DownloadedApplications(folder.Path));
+                Assert.Equal("<ArrayOfAppEntry><AppEntry>", File.ReadAllText(list));
+            }
+        }
     }
 }

@@ -38,14 +38,30 @@ namespace Wp7Manager.Tests
             return port;
         }
 
-        /// <summary>Browses and waits for CompletedAppEntryList; returns its error message.</summary>
-        private static string Browse(ZuneParams zuneParams)
+        /// <summary>Counts the callbacks posted to it, and runs them on the thread pool.</summary>
+        private sealed class CountingContext : SynchronizationContext
+        {
+            public int Posts;
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                Interlocked.Increment(ref Posts);
+                base.Post(d, state);
+            }
+        }
+
+        /// <summary>Browses from a caller with the given synchronization context and waits for
+        /// CompletedAppEntryList; returns its error message.</summary>
+        private static string Browse(ZuneParams zuneParams, SynchronizationContext context = null)
         {
             string message = null;
             var done = new ManualResetEvent(false);
             var zuneBrowse = new ZuneBrowse();
             zuneBrowse.CompletedAppEntryList += (sender, errorMessage) => { message = errorMessage; done.Set(); };
-            zuneBrowse.GetApplications(zuneParams);
+            SynchronizationContext caller = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { zuneBrowse.GetApplications(zuneParams); }
+            finally { SynchronizationContext.SetSynchronizationContext(caller); }
             Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)), "CompletedAppEntryList was not raised");
             return message;
         }
@@ -72,11 +88,27 @@ namespace Wp7Manager.Tests
         [Fact]
         public void CostKeepsOnlyItsKind()
         {
+            // Pocket Chess has no Price element.
             Browse(new ZuneParams { Store = store, Cost = "Free" });
             Assert.Equal(new[] { "Pocket Chess", "Weather Now" }, Names());
 
             Browse(new ZuneParams { Store = store, Cost = "Paid" });
             Assert.Equal(new[] { "Recipe Box", "Storm Tracker", "Weather Pro" }, Names());
+            // Recipe Box's AppId is braced.
+            Assert.Equal(new Guid("0b6a2c4e-1f3d-4e5a-9b7c-2d8e6f4a1b05"), ZuneBrowse.appEntryList.Single(a => a.Name == "Recipe Box").AppId);
+        }
+
+        [Fact]
+        public void ListIsFilledInPlaceOnTheCallersContext()
+        {
+            var list = ZuneBrowse.appEntryList;
+            var context = new CountingContext();
+
+            Assert.Equal(string.Empty, Browse(new ZuneParams { Store = store, SearchText = "Recipe" }, context));
+
+            Assert.Equal(1, context.Posts);
+            Assert.Same(list, ZuneBrowse.appEntryList);
+            Assert.Equal(new[] { "Recipe Box" }, Names());
         }
 
         [Fact]

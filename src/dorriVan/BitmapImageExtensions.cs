@@ -12,6 +12,7 @@ namespace dorriVan
             bitmap.BeginInit();
             MemoryStream m = new MemoryStream();
             streamSource.CopyTo(m);
+            m.Position = 0;
             bitmap.StreamSource = m;
             bitmap.EndInit();
         }

@@ -83,7 +83,7 @@ namespace solvoNix
                                    Date = Convert.ToDateTime(node.Element("Guid").Value)
                                };
 
-                    var item = list.ToList()[0];
+                    var item = list.FirstOrDefault();
                     foreach (var element in list)
                     {
                         if (element.Name == appName)
@@ -93,7 +93,7 @@ namespace solvoNix
                         }
                     }
 
-                    if (item.Version.CompareTo(assVersion.ToString()) > 0)
+                    if (item != null && item.Name == appName && new Version(item.Version).CompareTo(assVersion) > 0)
                     {
                         return item.DownloadLink;
                     }
@@ -149,18 +149,22 @@ namespace solvoNix
                 {
                     Thread checkVersion = new Thread(delegate()
                     {
-                        var versionHelper = new VersionHelper();
-                        if (versionHelper.CheckForNewVersion())
+                        try
                         {
-                            versionHelper.DownloadNewVersion();
-                        }
-                        else
-                        {
-                            if (withDlg) disp.BeginInvoke(new Action(delegate()
+                            var versionHelper = new VersionHelper();
+                            if (versionHelper.CheckForNewVersion())
                             {
-                                MessageBox.Show("No update(s) available for your device");
-                            }));
+                                versionHelper.DownloadNewVersion();
+                            }
+                            else
+                            {
+                                if (withDlg) disp.BeginInvoke(new Action(delegate()
+                                {
+                                    MessageBox.Show("No update(s) available for your device");
+                                }));
+                            }
                         }
+                        catch (Exception ex) { disp.BeginInvoke(new Action(delegate() { MessageBox.Show(ex.Message); })); }
                     });
                     checkVersion.Start();
 

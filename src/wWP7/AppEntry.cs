@@ -61,7 +61,7 @@ namespace wWP7
                 if (Price > 0) line1 += " Price: " + Price;
                 if (PackageSize > 0) line1 += " Size: " + GetSizeAsString(PackageSize);
                 if (InstallSize > 0) line1 += @"/" + GetSizeAsString(InstallSize);
-                if (RatingCount > 0) line1 += " Rating: " + (int)Rating + @"/5 (" + RatingCount;
+                if (RatingCount > 0) line1 += " Rating: " + (int)Rating + @"/5 (" + RatingCount + ")";
                 return line1;
             }
         }
@@ -79,7 +79,7 @@ namespace wWP7
                         clientType +=" - ";
                 }
                 if (clientType != string.Empty)
-                    clientType = @" (" + clientType;
+                    clientType = @" (" + clientType + ")";
                 string line2 = ReleaseDate > DateTime.MinValue ? ReleaseDate.ToShortDateString() : string.Empty;
                 if (UpdateDate > DateTime.MinValue) line2 += @"/" + UpdateDate.ToShortDateString();
                 return line2 + clientType;
@@ -101,7 +101,7 @@ namespace wWP7
             }
             set
             {
-                OnPropertyChanged("URL");
+                OnPropertyChanged("AppUrlExist");
             }
         }
 

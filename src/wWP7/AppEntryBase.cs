@@ -160,6 +160,7 @@ namespace wWP7
         {
             string result = string.Empty;
             int position = WMAppManifest.IndexOf(" " + attr + "=\"") + 1;
+            if (position == 0) return result;
             result = WMAppManifest.Substring(position + attr.Length + 2, WMAppManifest.Substring(position + attr.Length + 2).IndexOf("\""));
             return result;
         }
@@ -170,7 +171,7 @@ namespace wWP7
             if (size >= 1024)
             {
                 unit = " MB";
-                number = size / 1024;
+                number = size / 1024.0;
             }
             if (number > 1023)
             {

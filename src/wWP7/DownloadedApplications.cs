@@ -27,7 +27,7 @@ namespace wWP7
                     Folder = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location),"Downloaded");
                 }
             }
-            catch { }
+            catch { throw; }
         }
         ~DownloadedApplications()
         {
@@ -195,7 +195,8 @@ namespace wWP7
             }
             catch (Exception)
             {
-                return new ObservableCollection<AppEntry>();
+                // An unreadable list is reported, so that no Save overwrites the entries it holds.
+                throw;
             }
         }
         private void LoadItems()

@@ -13,8 +13,8 @@ namespace wWP7
     {
 
         /// <summary>
-        /// One client is shared by every GetDetails call, and its single completion handler reads
-        /// the appEntry field, so only the most recently requested entry receives the result.
+        /// Client of the GetDetails calls; each request carries its entry to the completion
+        /// handler, and a new client replaces one still busy with an earlier request.
         /// </summary>
         private WebClient webClient;
 
@@ -109,8 +109,7 @@ namespace wWP7
         private ZuneParams zuneParams;
 
         /// <summary>
-        /// Holds the entry targeted by the latest GetDetails request; overwritten on each request,
-        /// so overlapping detail requests all resolve against the last one.
+        /// Holds the entry targeted by the latest GetDetails request.
         /// </summary>
         private AppEntry appEntry;
 
@@ -138,8 +137,10 @@ namespace wWP7
             this.zuneParams = zuneParams;
 
             // The synchronous download runs off the caller's thread so the UI stays responsive;
-            // CompletedAppEntryList is raised on that thread when the list is loaded, or with the
-            // error's message when the download or parse failed.
+            // the list is then filled and CompletedAppEntryList raised (with the error's message
+            // when the download or parse failed) on the caller's synchronization context, the UI
+            // thread, or on the download thread when the caller has none.
+            System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
             System.Threading.ThreadStart threadStart = delegate
             {
                 System.Text.StringBuilder strParams = new System.Text.StringBuilder();
@@ -153,8 +154,8 @@ namespace wWP7
                 string url = zuneParams.Store + strParams.ToString();
 
                 // Sent even when SearchText is empty, producing "&q=" with no value; the text is
-                // appended without URL encoding.
-                string Search = "&q=" + zuneParams.SearchText;
+                // URL encoded.
+                string Search = "&q=" + Uri.EscapeDataString(zuneParams.SearchText ?? string.Empty);
                 // Category and OrderBy are left out entirely when null or empty, unlike the search
                 // term.
                 string Category = (zuneParams.Category == "" || zuneParams.Category == null) ? "" :
@@ -167,9 +168,17 @@ namespace wWP7
                 // A fresh WebClient is used here so this blocking call does not conflict with the
                 // shared client's async detail requests.
                 string errorMessage = string.Empty;
-                try { GetAppEntryListDoNow(new WebClient().DownloadString(_url), zuneParams); }
+                string strXMLdoc = null;
+                try { strXMLdoc = new WebClient().DownloadString(_url); }
                 catch (Exception ex) { errorMessage = ex.Message; }
-                if (CompletedAppEntryList != null) CompletedAppEntryList(this, errorMessage);
+                System.Threading.SendOrPostCallback completed = delegate
+                {
+                    // The lock keeps overlapping searches from filling the shared list together.
+                    try { lock (appEntryList) { if (strXMLdoc != null) GetAppEntryListDoNow(strXMLdoc, zuneParams); } }
+                    catch (Exception ex) { errorMessage = ex.Message; }
+                    if (CompletedAppEntryList != null) CompletedAppEntryList(this, errorMessage);
+                };
+                if (context != null) context.Post(completed, null); else completed(null);
             };
             System.Threading.Thread thread = new System.Threading.Thread(threadStart);
             thread.Start();
@@ -186,9 +195,6 @@ namespace wWP7
         private static void GetAppEntryListDoNow(string strXMLdoc, ZuneParams zuneParams)
         {
 
-            // Replaces the static list with a new instance, so anything bound to the old
-            // collection stops seeing updates.
-            appEntryList = new System.Collections.ObjectModel.ObservableCollection<AppEntry>();
             // Namespaces are stripped first so the plain local names in the query below can match.
             XDocument xmlDoc = RemoveXmlNamespaces(XDocument.Parse(strXMLdoc));
 
@@ -199,7 +205,7 @@ namespace wWP7
                     {
                         // Braces are removed before Guid parsing; a missing AppId yields an empty
                         // string, which makes new Guid throw.
-                        AppId = new Guid(GetStringVal(c.Element("AppId")).Replace("{", string.Empty)),
+                        AppId = new Guid(GetStringVal(c.Element("AppId")).Replace("{", string.Empty).Replace("}", string.Empty)),
                         Name = GetStringVal(c.Element("Name")),
                         SortName = GetStringVal(c.Element("SortName")),
                         Version = GetStringVal(c.Element("Version")),
@@ -209,7 +215,7 @@ namespace wWP7
                         ReleaseDate = Convert.ToDateTime(GetStringVal(c.Element("ReleaseDate"))).ToUniversalTime(),
                         UpdateDate = Convert.ToDateTime(GetStringVal(c.Element("UpdateDate"))).ToUniversalTime(),
                         Price = GetPrice(c.Element("Price")),
-                        ClientType = GetStrings2(c.Element("Price").Element("Pricing"), "Element_Type", "Type"),
+                        ClientType = GetStrings2(c.Element("Price")?.Element("Pricing"), "Element_Type", "Type"),
                         Image = ZuneBrowse.Version + "/" + GetStringVal(c.Element("Image"),"ImageId").Replace("{", string.Empty) + "/image",
                         Publisher = GetStringVal(c.Element("Publisher"),"Name")
                     };
@@ -448,8 +454,8 @@ namespace wWP7
             this.zuneParams = zuneParams;
 
             System.Text.StringBuilder strParams = new System.Text.StringBuilder();
-            strParams.Append("app/?cl=" + ZuneBrowse.Version + "&osv=");
-            strParams.Append(zuneParams.LangCode);
+            strParams.Append("app/?cl=" + zuneParams.LangCode + "&osv=");
+            strParams.Append(ZuneBrowse.Version);
             strParams.Append("&pl=" + "false" + "&guid=");
             strParams.Append(appEntry.AppId);
             strParams.Append("&rt=" + zuneParams.wmVersion);
@@ -480,9 +486,19 @@ namespace wWP7
                             // Relative URL is resolved against the Store from the most recent
                             // GetApplications or GetDetails call.
                             url = zuneParams.Store + url;
-                            webClient.DownloadStringAsync(new Uri(url));
+                            if (webClient.IsBusy)
+                            {
+                                webClient = new WebClient();
+                                webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(GetAppEntryList_Completed);
+                            }
+                            webClient.DownloadStringAsync(new Uri(url), appEntry);
                         }
-                        catch { };
+                        catch (Exception ex)
+                        {
+                            // A request that cannot start is reported like a failed one.
+                            appEntry.EventArgs.ErrorMessage = ex.Message;
+                            if (CompletedAppEntry != null) CompletedAppEntry(this, appEntry);
+                        };
                     }));
         }
 
@@ -506,6 +522,8 @@ namespace wWP7
         /// </summary>
         private void GetDetail_Completed(object sender, DownloadStringCompletedEventArgs e)
         {
+            // The entry this request was started for.
+            AppEntry appEntry = (AppEntry)e.UserState;
 
             try
             {
@@ -574,17 +592,16 @@ namespace wWP7
                 // Raised after both success and failure, always on a later dispatcher pass.
                 if (CompletedAppEntry != null)
                 {
-                    dorriVan.DispatcherHelper.Dispatcher.BeginInvoke((Action)(() => CompletedAppEntry_CallBack()));
+                    dorriVan.DispatcherHelper.Dispatcher.BeginInvoke((Action)(() => CompletedAppEntry_CallBack(appEntry)));
                 }
             }
 
         }
 
         /// <summary>
-        /// Reads the appEntry field when it runs, so a newer GetDetails call made before this point
-        /// changes which entry is reported.
+        /// Reports the entry whose request completed.
         /// </summary>
-        private void CompletedAppEntry_CallBack()
+        private void CompletedAppEntry_CallBack(AppEntry appEntry)
         {
             CompletedAppEntry(this, appEntry);
         }

@@ -26,13 +26,15 @@ namespace wWPFCore
         public ActionControl()
         {
             InitializeComponent();
-            // Subscribes each time a new AppEntry arrives but never unsubscribes from the previous
-            // one, so earlier entries can keep updating this control.
+            // Subscribes each time a new AppEntry arrives and unsubscribes from the previous one.
             DataContextChanged += new DependencyPropertyChangedEventHandler(ActionControl_DataContextChanged);
         }
 
         void ActionControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            AppEntry previous = e.OldValue as AppEntry;
+            if (previous != null)
+                previous.PropertyChanged -= new PropertyChangedEventHandler(ActionControl_PropertyChanged);
             AppEntry entry = this.DataContext as AppEntry;
             if (entry != null)
                 entry.PropertyChanged += new PropertyChangedEventHandler(ActionControl_PropertyChanged);

@@ -62,9 +62,9 @@ namespace wWPFCore
             catch
             {
                 // Any failure while creating or showing the window lands here, including the
-                // constructor, in which case mDlg is still null when Close is called.
+                // constructor, in which case mDlg is still null and there is nothing to close.
                 System.Windows.Forms.MessageBox.Show("DataStore not available.");
-                mDlg.Close();
+                if (mDlg != null) mDlg.Close();
                 mDlg = null;
             }
         }
@@ -210,11 +210,10 @@ namespace wWPFCore
                     this.Cursor = Cursors.Wait;
                     try
                     {
-                        // SelectedItem is null when nothing is selected, which makes item.Tag
-                        // throw here; the same holds in the other button handlers and on double
-                        // click.
+                        // SelectedItem is null when nothing is selected, which is taken like the
+                        // root's null Tag here, in the other button handlers and on double click.
                         TreeViewItem item = directoryTree.SelectedItem as TreeViewItem;
-                        RemoteFileInfo file = item.Tag as RemoteFileInfo;
+                        RemoteFileInfo file = item == null ? null : item.Tag as RemoteFileInfo;
                         // The third argument is passed as true on every export.
                         mIsfManager.Export(dlg.SelectedPath, file, true);
                     }
@@ -237,7 +236,7 @@ namespace wWPFCore
                 try
                 {
                     TreeViewItem item = directoryTree.SelectedItem as TreeViewItem;
-                    RemoteFileInfo file = item.Tag as RemoteFileInfo;
+                    RemoteFileInfo file = item == null ? null : item.Tag as RemoteFileInfo;
                     // The tree is rebuilt only when the manager reports success, so a failed
                     // delete leaves the view untouched.
                     if (mIsfManager.Delete(file))
@@ -269,7 +268,7 @@ namespace wWPFCore
                 try
                 {
                     TreeViewItem item = directoryTree.SelectedItem as TreeViewItem;
-                    RemoteFileInfo file = item.Tag as RemoteFileInfo;
+                    RemoteFileInfo file = item == null ? null : item.Tag as RemoteFileInfo;
                     // All chosen file names go in one call into the selected folder; a null Tag
                     // means the root.
                     if (mIsfManager.Import(file, dlg.FileNames))
@@ -301,7 +300,7 @@ namespace wWPFCore
                     // still resets it if the selection lookup throws.
                     this.Cursor = Cursors.Wait;
                     TreeViewItem item = directoryTree.SelectedItem as TreeViewItem;
-                    RemoteFileInfo file = item.Tag as RemoteFileInfo;
+                    RemoteFileInfo file = item == null ? null : item.Tag as RemoteFileInfo;
                     if (mIsfManager.Import(file, dlg.SelectedPath))
                     {
                         TreeUpdate();
@@ -321,7 +320,7 @@ namespace wWPFCore
         void directoryTree_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             TreeViewItem item = directoryTree.SelectedItem as TreeViewItem;
-            RemoteFileInfo file = item.Tag as RemoteFileInfo;
+            RemoteFileInfo file = item == null ? null : item.Tag as RemoteFileInfo;
             mIsfManager.OpenRemoteFile(file);
         }
     }
@@ -343,6 +342,7 @@ namespace wWPFCore
             // Copying into a separate MemoryStream keeps the image independent of the source,
             // which the caller may then close.
             streamSource.CopyTo(((MemoryStream)stream));
+            stream.Position = 0;
             bitmap.StreamSource = (Stream)stream;
             bitmap.EndInit();
         }

@@ -228,8 +228,13 @@ namespace wWPFCore {
 					try {
 						// A WebException here drops the request, and the Image keeps its null
 						// Source.
-						WebResponse response = requestState.jx().EndGetResponse(result);
-						loadedImages.Enqueue(new LoadedImage(requestState.Image, requestState.mk(), response.GetResponseStream()));
+						// The body is copied to memory so the response, and its connection, is closed here.
+						using (WebResponse response = requestState.jx().EndGetResponse(result)) {
+							var body = new MemoryStream();
+							response.GetResponseStream().CopyTo(body);
+							body.Position = 0;
+							loadedImages.Enqueue(new LoadedImage(requestState.Image, requestState.mk(), body));
+						}
 					} catch (WebException) {
 						// Application was either shut down or Internet connection was terminated.
 					}
@@ -252,8 +257,9 @@ namespace wWPFCore {
 								// Begin loading stream into bitmap icon.
 								bitmap.BeginInit();
 								bitmap.StreamSource = item.mm();
-								// Store the location we requested it from if we need to know it later.
-								bitmap.UriSource = item.mk();
+								// Store the location we requested it from if we need to know it later;
+								// as BaseUri, since a set UriSource would be loaded instead of the stream.
+								bitmap.BaseUri = item.mk();
 								bitmap.EndInit();
 
 								// Set image's UriSource and avoid the need to call bitmap.Freeze();

@@ -68,7 +68,7 @@ namespace wWPFCore {
 			// Check if the page has been created.
 			var AssemblyName = System.Reflection.Assembly.GetEntryAssembly().GetName().Name;
 			var PageName = Path.GetFileNameWithoutExtension(fileName);
-			newPage = ScanPages.Find(obj => obj.ToString() == AssemblyName + "." + PageName);
+			newPage = ScanPages.Find(obj => obj.GetType().FullName == AssemblyName + ".ucNull" + PageName);
 
 			if (newPage == null) {
 				// For an entry assembly named App and a file "Pages/Scan.xaml", this looks up the
@@ -169,7 +169,8 @@ namespace wWPFCore {
 
 		public object SelectedPage {
 			get {
-				return ScanPages[SelectedTab];
+				// The page shown in the frame; ScanPages holds the pages in the order they were first visited.
+				return this.contentFrame.Content;
 			}
 		}
 

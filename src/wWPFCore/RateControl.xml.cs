@@ -47,7 +47,7 @@ namespace wWPFCore {
 					if (Maximum == Minimum)
 						return 100;
 					// With Minimum 0, Maximum 5 and Value 4, this gives 80.
-					return 100 / (Maximum - Minimum) * Value;
+					return 100 / (Maximum - Minimum) * (Value - Minimum);
 				} catch {
 					// 可能 Maximum = 0 or Minimum = Maximum
 					return 100;

@@ -45,16 +45,16 @@ namespace wWPFCore
 
         /// <summary>
         /// A non-empty error hides the status text and the bar and shows the error. An empty error
-        /// reverses this. Null is not accepted, because NewValue.ToString() is called unguarded.
+        /// reverses this. Null counts as empty.
         /// </summary>
         private static void TextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as TextProgressBar).ErrorTextBlock.Visibility =
-                (e.NewValue.ToString() == string.Empty ? Visibility.Collapsed : Visibility.Visible);
+                (System.Convert.ToString(e.NewValue) == string.Empty ? Visibility.Collapsed : Visibility.Visible);
             (d as TextProgressBar).ProgressIndicator.Visibility =
-                (e.NewValue.ToString() != string.Empty ? Visibility.Collapsed : Visibility.Visible);
+                (System.Convert.ToString(e.NewValue) != string.Empty ? Visibility.Collapsed : Visibility.Visible);
             (d as TextProgressBar).StatusText.Visibility =
-                (e.NewValue.ToString() != string.Empty ? Visibility.Collapsed : Visibility.Visible);
+                (System.Convert.ToString(e.NewValue) != string.Empty ? Visibility.Collapsed : Visibility.Visible);
         }
 
         /// <summary>

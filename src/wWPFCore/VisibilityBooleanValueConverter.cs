@@ -27,9 +27,13 @@ namespace wWPFCore
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // The parameter is not read here, and false always maps to Collapsed, never Hidden.
+            // A parameter of "true" inverts, as in Convert; false maps to Collapsed, never Hidden.
             if (value != null)
-                return (bool)value ? Visibility.Visible : Visibility.Collapsed;
+            {
+                bool r;
+                bool.TryParse(parameter as string, out r);
+                return (bool)value != r ? Visibility.Visible : Visibility.Collapsed;
+            }
             return Visibility.Collapsed;
         }
     }
