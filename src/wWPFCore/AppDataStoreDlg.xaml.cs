@@ -297,7 +297,7 @@ namespace wWPFCore
                     try
                     {
                     // Unlike the other handlers the wait cursor is set inside try, so the finally
-                    // still resets it if the selection lookup throws.
+                    // still resets it if the import throws.
                     this.Cursor = Cursors.Wait;
                     TreeViewItem item = directoryTree.SelectedItem as TreeViewItem;
                     RemoteFileInfo file = item == null ? null : item.Tag as RemoteFileInfo;
