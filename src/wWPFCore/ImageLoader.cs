@@ -186,22 +186,22 @@ namespace wWPFCore {
 					count--;
 
 					// Begin request.
-					if (next.jt().IsAbsoluteUri) {
-						WebRequest webRequest = WebRequest.Create(next.jt());
+					if (next.UriSource.IsAbsoluteUri) {
+						WebRequest webRequest = WebRequest.Create(next.UriSource);
 						// Bypassing the cache makes every web icon request go to the server.
 						webRequest.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.BypassCache);
 
 						// The callback receives only the IAsyncResult, so the state object carries
 						// the request and the target Image along with it.
-						webRequest.BeginGetResponse(OnResponseReceived, new ImageRequest(webRequest, next.Image, next.jt()));
+						webRequest.BeginGetResponse(OnResponseReceived, new ImageRequest(webRequest, next.Image, next.UriSource));
 					} else {
-						string path = next.jt().OriginalString;
+						string path = next.UriSource.OriginalString;
 
 						// A leading "/" is trimmed before the resource lookup; for example,
 						// "/Images/a.png" becomes "Images/a.png". Other relative paths are used as
 						// given.
 						Uri resourceUri = !path.StartsWith(@"/", StringComparison.Ordinal) ?
-								next.jt() :
+								next.UriSource :
 								new Uri(path.TrimStart(new Char[] { '/' }), UriKind.Relative);
 
 						StreamResourceInfo resource = Application.GetResourceStream(resourceUri);
@@ -209,7 +209,7 @@ namespace wWPFCore {
 						// With no resource found, the Image keeps the null Source set when the
 						// request was queued.
 						if (resource != null) {
-							loadedImages.Enqueue(new LoadedImage(next.Image, next.jt(), resource.Stream));
+							loadedImages.Enqueue(new LoadedImage(next.Image, next.UriSource, resource.Stream));
 						}
 					}
 
@@ -229,11 +229,11 @@ namespace wWPFCore {
 						// A WebException here drops the request, and the Image keeps its null
 						// Source.
 						// The body is copied to memory so the response, and its connection, is closed here.
-						using (WebResponse response = requestState.jx().EndGetResponse(result)) {
+						using (WebResponse response = requestState.WebRequest.EndGetResponse(result)) {
 							var body = new MemoryStream();
 							response.GetResponseStream().CopyTo(body);
 							body.Position = 0;
-							loadedImages.Enqueue(new LoadedImage(requestState.Image, requestState.mk(), body));
+							loadedImages.Enqueue(new LoadedImage(requestState.Image, requestState.UriSource, body));
 						}
 					} catch (WebException) {
 						// Application was either shut down or Internet connection was terminated.
@@ -256,16 +256,16 @@ namespace wWPFCore {
 								BitmapImage bitmap = new BitmapImage();
 								// Begin loading stream into bitmap icon.
 								bitmap.BeginInit();
-								bitmap.StreamSource = item.mm();
+								bitmap.StreamSource = item.Stream;
 								// Store the location we requested it from if we need to know it later;
 								// as BaseUri, since a set UriSource would be loaded instead of the stream.
-								bitmap.BaseUri = item.mk();
+								bitmap.BaseUri = item.UriSource;
 								bitmap.EndInit();
 
 								// Set image's UriSource and avoid the need to call bitmap.Freeze();
 								// Because Image's Parent thread will not be the same
 								// as icons Parent thread.
-								( item.ml()).Source = bitmap;
+								item.Image.Source = bitmap;
 							}
 						}
 					), null);
@@ -345,7 +345,7 @@ namespace wWPFCore {
 		#region Nested type: PendingImage
 
 		/// <summary>Holds an image that waits for its source to be loaded.</summary>
-		private sealed partial class PendingImage {
+		private sealed class PendingImage {
 			#region fields
 
 			private Image image;
@@ -357,8 +357,8 @@ namespace wWPFCore {
 			/// <param name="uriSource">Location of the icon.</param>
 			public PendingImage(Image image, Uri uriSource) {
 				// Store the image and the location of its icon.
-				jt(image);
-				jt(uriSource);
+				this.image = image;
+				this.uriSource = uriSource;
 			}
 			#endregion
 			#region properties
@@ -369,19 +369,10 @@ namespace wWPFCore {
 				// Image.
 				get { return image; }
 			}
-			#endregion
-			#region methods
 
-			public void jt(Image value) {
-				image = value;
-			}
-
-			public void jt(Uri value) {
-				uriSource = value;
-			}
-
-			public Uri jt() {
-				return uriSource;
+			/// <summary>Location of the icon.</summary>
+			public Uri UriSource {
+				get { return uriSource; }
 			}
 			#endregion
 		}
@@ -389,7 +380,7 @@ namespace wWPFCore {
 		#region Nested type: ImageRequest
 
 		/// <summary>Holds the states of web request.</summary>
-		private sealed partial class ImageRequest {
+		private sealed class ImageRequest {
 			#region fields
 
 			private WebRequest webRequest;
@@ -403,9 +394,9 @@ namespace wWPFCore {
 			/// <param name="uriSource">Location of the icon.</param>
 			public ImageRequest(WebRequest webRequest, Image image, Uri uriSource) {
 				// Store the request, the image and the location of its icon.
-				jx(webRequest);
-				jx(image);
-				jx(uriSource);
+				this.webRequest = webRequest;
+				this.image = image;
+				this.uriSource = uriSource;
 			}
 			#endregion
 			#region properties
@@ -414,27 +405,15 @@ namespace wWPFCore {
 			public Image Image {
 				get { return image; }
 			}
-			#endregion
-			#region methods
 
-			public void jx(WebRequest value) {
-				webRequest = value;
+			/// <summary>Web request with which Http response is requested.</summary>
+			public WebRequest WebRequest {
+				get { return webRequest; }
 			}
 
-			public void jx(Image value) {
-				image = value;
-			}
-
-			public void jx(Uri value) {
-				uriSource = value;
-			}
-
-			public WebRequest jx() {
-				return webRequest;
-			}
-
-			public Uri mk() {
-				return uriSource;
+			/// <summary>Location of the icon.</summary>
+			public Uri UriSource {
+				get { return uriSource; }
 			}
 			#endregion
 		}
@@ -442,7 +421,7 @@ namespace wWPFCore {
 		#region Nested type: LoadedImage
 
 		/// <summary>Holds the loaded data of an icon.</summary>
-		private sealed partial class LoadedImage {
+		private sealed class LoadedImage {
 			#region fields
 
 			private Image image;
@@ -456,9 +435,9 @@ namespace wWPFCore {
 			/// <param name="stream">Data of icon to who Uri links to.</param>
 			public LoadedImage(Image image, Uri uriSource, Stream stream) {
 				// Set all dependencies on this object.
-				kb(image);
-				kb(uriSource);
-				kb(stream);
+				this.image = image;
+				this.uriSource = uriSource;
+				this.stream = stream;
 			}
 			#endregion
 			#region properties
@@ -467,31 +446,15 @@ namespace wWPFCore {
 			public Image Image {
 				get { return image; }
 			}
-			#endregion
-			#region methods
 
-			public void kb(Image value) {
-				image = value;
+			/// <summary>Location of icons.</summary>
+			public Uri UriSource {
+				get { return uriSource; }
 			}
 
-			public void kb(Uri value) {
-				uriSource = value;
-			}
-
-			public void kb(Stream value) {
-				stream = value;
-			}
-
-			public Uri mk() {
-				return uriSource;
-			}
-
-			public Stream mm() {
-				return stream;
-			}
-
-			public Image ml() {
-				return image;
+			/// <summary>Data of icon to who Uri links to.</summary>
+			public Stream Stream {
+				get { return stream; }
 			}
 			#endregion
 		}
