@@ -42,11 +42,10 @@ namespace wWPFCore
 
         void ActionControl_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // The Action value is cast to enXapMngAction so the progress bar shows only while an
-            // action is running.
+            // The progress bar shows only while an action is running.
             if (e.PropertyName == "EventArgs") //Action status change
             {
-                ProgressBar.Visibility = (enXapMngAction)((sender as AppEntry).EventArgs.Action) == enXapMngAction.None ? Visibility.Collapsed : Visibility.Visible;
+                ProgressBar.Visibility = (sender as AppEntry).EventArgs.Action == enXapMngAction.None ? Visibility.Collapsed : Visibility.Visible;
             }
             if (e.PropertyName == "Installed") //Action status change
             {

@@ -341,9 +341,9 @@ namespace wWPFCore
             streamSource.Position = 0;
             // Copying into a separate MemoryStream keeps the image independent of the source,
             // which the caller may then close.
-            streamSource.CopyTo(((MemoryStream)stream));
+            streamSource.CopyTo(stream);
             stream.Position = 0;
-            bitmap.StreamSource = (Stream)stream;
+            bitmap.StreamSource = stream;
             bitmap.EndInit();
         }
     }

@@ -496,11 +496,11 @@ namespace wWPFCore {
 			}
 
 
-			var ufIcon =  wWP7.XapManagement.GetXapIconStream(path);
-			if (ufIcon != null) {
+			var iconStream = wWP7.XapManagement.GetXapIconStream(path);
+			if (iconStream != null) {
 				// 從 XAP 屬性參數中抓取圖示
 				BitmapImage icon = new BitmapImage();
-				icon.SetSource(ufIcon);
+				icon.SetSource(iconStream);
 
 				return icon;
 			}
