@@ -31,9 +31,7 @@ namespace wWP7
         public string wmVersion
         {
             get { return _wmVersion; }
-            // The as cast adds nothing, since value is already typed string; null is stored
-            // unchanged.
-            set { _wmVersion = (value as string); }
+            set { _wmVersion = value; }
         }
 
         private string _SearchText;
@@ -43,7 +41,7 @@ namespace wWP7
         public string SearchText
         {
             get { return _SearchText; }
-            set { _SearchText = (value as string); }
+            set { _SearchText = value; }
         }
 
         private string _LangCode;
@@ -53,7 +51,7 @@ namespace wWP7
         public string LangCode
         {
             get { return _LangCode; }
-            set { _LangCode = (value as string); }
+            set { _LangCode = value; }
         }
 
         private string _Category;
@@ -63,14 +61,14 @@ namespace wWP7
         public string Category
         {
             get { return _Category; }
-            set { _Category = (value as string); }
+            set { _Category = value; }
         }
 
         private string _OrderBy;
         public string OrderBy
         {
             get { return _OrderBy; }
-            set { _OrderBy = (value as string); }
+            set { _OrderBy = value; }
         }
 
         private string _Cost;
@@ -81,7 +79,7 @@ namespace wWP7
         public string Cost
         {
             get { return _Cost; }
-            set { _Cost = (value as string); }
+            set { _Cost = value; }
         }
 
         private int _ChunkSize;
@@ -101,7 +99,7 @@ namespace wWP7
         public string Store
         {
             get { return _Store; }
-            set { _Store = (value as string); }
+            set { _Store = value; }
         }
 
 
