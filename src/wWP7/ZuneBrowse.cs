@@ -123,7 +123,7 @@ namespace wWP7
             webClient = new WebClient();
             // Every DownloadStringAsync on this client ends here, so the handler treats each
             // result as a single-app detail document.
-            webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(GetAppEntryList_Completed);
+            webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(webClient_DownloadStringCompleted);
         }
 
         /// <summary>
@@ -155,26 +155,25 @@ namespace wWP7
 
                 // Sent even when SearchText is empty, producing "&q=" with no value; the text is
                 // URL encoded.
-                string Search = "&q=" + Uri.EscapeDataString(zuneParams.SearchText ?? string.Empty);
+                string search = "&q=" + Uri.EscapeDataString(zuneParams.SearchText ?? string.Empty);
                 // Category and OrderBy are left out entirely when null or empty, unlike the search
                 // term.
-                string Category = (zuneParams.Category == "" || zuneParams.Category == null) ? "" :
+                string category = (zuneParams.Category == "" || zuneParams.Category == null) ? "" :
                     "&Category=" + zuneParams.Category;
-                string OrderBy = (zuneParams.OrderBy == "" || zuneParams.OrderBy == null) ? "" :
+                string orderBy = (zuneParams.OrderBy == "" || zuneParams.OrderBy == null) ? "" :
                     "&OrderBy=" + zuneParams.OrderBy;
-                string SubmitSearch = "";
 
-                string _url = url + Search + Category + OrderBy + SubmitSearch;
+                string requestUrl = url + search + category + orderBy;
                 // A fresh WebClient is used here so this blocking call does not conflict with the
                 // shared client's async detail requests.
                 string errorMessage = string.Empty;
                 string strXMLdoc = null;
-                try { strXMLdoc = new WebClient().DownloadString(_url); }
+                try { strXMLdoc = new WebClient().DownloadString(requestUrl); }
                 catch (Exception ex) { errorMessage = ex.Message; }
                 System.Threading.SendOrPostCallback completed = delegate
                 {
                     // The lock keeps overlapping searches from filling the shared list together.
-                    try { lock (appEntryList) { if (strXMLdoc != null) GetAppEntryListDoNow(strXMLdoc, zuneParams); } }
+                    try { lock (appEntryList) { if (strXMLdoc != null) FillAppEntryList(strXMLdoc, zuneParams); } }
                     catch (Exception ex) { errorMessage = ex.Message; }
                     if (CompletedAppEntryList != null) CompletedAppEntryList(this, errorMessage);
                 };
@@ -192,7 +191,7 @@ namespace wWP7
         /// </summary>
         /// <param name="strXMLdoc">XML content</param>
         /// <param name="zuneParams">ZuneBrowse parameters</param>
-        private static void GetAppEntryListDoNow(string strXMLdoc, ZuneParams zuneParams)
+        private static void FillAppEntryList(string strXMLdoc, ZuneParams zuneParams)
         {
 
             // Namespaces are stripped first so the plain local names in the query below can match.
@@ -215,7 +214,7 @@ namespace wWP7
                         ReleaseDate = Convert.ToDateTime(GetStringVal(c.Element("ReleaseDate"))).ToUniversalTime(),
                         UpdateDate = Convert.ToDateTime(GetStringVal(c.Element("UpdateDate"))).ToUniversalTime(),
                         Price = GetPrice(c.Element("Price")),
-                        ClientType = GetStrings2(c.Element("Price")?.Element("Pricing"), "Element_Type", "Type"),
+                        ClientType = GetDescendantStrings(c.Element("Price")?.Element("Pricing"), "Element_Type", "Type"),
                         Image = ZuneBrowse.Version + "/" + GetStringVal(c.Element("Image"),"ImageId").Replace("{", string.Empty) + "/image",
                         Publisher = GetStringVal(c.Element("Publisher"),"Name")
                     };
@@ -228,7 +227,7 @@ namespace wWP7
                 {
                     // With Cost "Free" only zero-priced apps are kept, with "Paid" only priced
                     // ones; any other Cost value keeps every app.
-                    if (zuneParams.Cost == "Free" && a.Price == 0) //New added property
+                    if (zuneParams.Cost == "Free" && a.Price == 0)
                     {
                         appEntryList.Add(a);
                     }
@@ -387,8 +386,8 @@ namespace wWP7
             {
                 if (element != null)
                 {
-                    var tumbnailElements = element.Descendants(parentName);
-                    foreach (XElement el in tumbnailElements)
+                    var elements = element.Descendants(parentName);
+                    foreach (XElement el in elements)
                     {
                         String retVal = GetStringVal(el.Element(elementName));
                         if (!string.IsNullOrEmpty(retVal))
@@ -412,7 +411,7 @@ namespace wWP7
         /// <param name="parentName"></param>
         /// <param name="elementName"></param>
         /// <returns></returns>
-        private static System.Collections.Generic.List<string> GetStrings2(XElement element, string parentName, string elementName)
+        private static System.Collections.Generic.List<string> GetDescendantStrings(XElement element, string parentName, string elementName)
         {
 
             System.Collections.Generic.List<string> retValue = new System.Collections.Generic.List<string>();
@@ -423,8 +422,8 @@ namespace wWP7
                 element = element.Element(parentName);
                 if (element != null)
                 {
-                    var tumbnailElements = element.Descendants(elementName);
-                    foreach (var r in tumbnailElements)
+                    var elements = element.Descendants(elementName);
+                    foreach (var r in elements)
                     {
                         string retVal = r.Value;
                         if (!string.IsNullOrEmpty(retVal))
@@ -476,9 +475,7 @@ namespace wWP7
         {
             // The request is started on the dispatcher thread, so the completion also arrives
             // through this dispatcher.
-            System.Windows.Threading.DispatcherOperation asyncAction;
-
-            asyncAction = dorriVan.DispatcherHelper.Dispatcher.BeginInvoke((Action)(() =>
+            dorriVan.DispatcherHelper.Dispatcher.BeginInvoke((Action)(() =>
                     {
                         this.appEntry = appEntry;
                         try
@@ -489,7 +486,7 @@ namespace wWP7
                             if (webClient.IsBusy)
                             {
                                 webClient = new WebClient();
-                                webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(GetAppEntryList_Completed);
+                                webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(webClient_DownloadStringCompleted);
                             }
                             webClient.DownloadStringAsync(new Uri(url), appEntry);
                         }
@@ -506,10 +503,9 @@ namespace wWP7
         /// <summary>
         /// Issued when the download completes
         /// </summary>
-        private void GetAppEntryList_Completed(object sender, DownloadStringCompletedEventArgs e)
+        private void webClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
-            System.Windows.Threading.DispatcherOperation asyncAction;
-            asyncAction = dorriVan.DispatcherHelper.Dispatcher.BeginInvoke((Action)(() =>
+            dorriVan.DispatcherHelper.Dispatcher.BeginInvoke((Action)(() =>
             {
                 // Marshalled to the dispatcher because the handler updates bound AppEntry
                 // properties.
@@ -557,8 +553,8 @@ namespace wWP7
 
                     appEntry.Categories = GetStrings(c.Element("Categories"), "LeafCategory", "Name", string.Empty);
                     appEntry.ScreenShots = GetStrings(c.Element("Media"), "Image", "ImageId", "{");
-                    appEntry.ClientType = GetStrings2(c.Element("Elements"), "Element_Type", "Type");
-                    appEntry.SupportedLanguages = GetStrings2(c.Element("Elements"), "Element_Languages", "Language");
+                    appEntry.ClientType = GetDescendantStrings(c.Element("Elements"), "Element_Type", "Type");
+                    appEntry.SupportedLanguages = GetDescendantStrings(c.Element("Elements"), "Element_Languages", "Language");
 
                     // When the download URL matches XapFileName, a 300x400 image path replaces the
                     // default one.
