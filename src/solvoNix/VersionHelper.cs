@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Xml;
@@ -58,45 +57,37 @@ namespace solvoNix
         private string GetNewVersion(string appName)
         {
 
-            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
-            System.Version assVersion = assembly.GetName().Version;
-            string XmlPath = _listFile;
-
-            var xmlFinder = new StringBuilder();
-
+            Version assemblyVersion = Assembly.GetEntryAssembly().GetName().Version;
 
             XDocument doc;
-            using (var sw = new StringWriter(xmlFinder))
+            using (XmlTextReader reader = new XmlTextReader(_listFile))
             {
-                using (System.Xml.XmlTextReader aXmlReader = new XmlTextReader(XmlPath))
+                reader.DtdProcessing = DtdProcessing.Prohibit;
+                doc = XDocument.Load(reader);
+                var apps = doc.Descendants("Application");
+
+                var list = from node in apps
+                           select new
+                           {
+                               Name = node.Element("Name").Value,
+                               Version = node.Element("Version").Value,
+                               DownloadLink = node.Element("DownloadLink").Value,
+                               Date = Convert.ToDateTime(node.Element("Guid").Value)
+                           };
+
+                var item = list.FirstOrDefault();
+                foreach (var element in list)
                 {
-                    aXmlReader.DtdProcessing = DtdProcessing.Prohibit;
-                    doc = XDocument.Load(aXmlReader);
-                    var apps = doc.Descendants("Application");
-
-                    var list = from node in apps
-                               select new
-                               {
-                                   Name = node.Element("Name").Value,
-                                   Version = node.Element("Version").Value,
-                                   DownloadLink = node.Element("DownloadLink").Value,
-                                   Date = Convert.ToDateTime(node.Element("Guid").Value)
-                               };
-
-                    var item = list.FirstOrDefault();
-                    foreach (var element in list)
+                    if (element.Name == appName)
                     {
-                        if (element.Name == appName)
-                        {
-                            item = element;
-                            break;
-                        }
+                        item = element;
+                        break;
                     }
+                }
 
-                    if (item != null && item.Name == appName && new Version(item.Version).CompareTo(assVersion) > 0)
-                    {
-                        return item.DownloadLink;
-                    }
+                if (item != null && item.Name == appName && new Version(item.Version).CompareTo(assemblyVersion) > 0)
+                {
+                    return item.DownloadLink;
                 }
             }
             return String.Empty;
@@ -104,21 +95,16 @@ namespace solvoNix
 
         private void Download(string url, string destFileName)
         {
-            string fName = destFileName;
-            if (File.Exists(fName)) File.Delete(fName);
+            if (File.Exists(destFileName)) File.Delete(destFileName);
             using (var client = new WebClient())
             {
-                client.DownloadFile(url, fName);
+                client.DownloadFile(url, destFileName);
             }
         }
 
         private void UpdateBat(string destFileName)
         {
             if (File.Exists(_updaterPath)) File.Delete(_updaterPath);
-            FileInfo fi = new FileInfo(_updaterPath);
-            FileStream fs = fi.Create();
-            fs.Close();
-
             using (TextWriter file = new StreamWriter(_updaterPath))
             {
                 file.WriteLine("copy \"" + destFileName + "\" \"" + Path.GetFileName(Assembly.GetEntryAssembly().Location) + "\"");
@@ -145,7 +131,7 @@ namespace solvoNix
         {
             try
             {
-                if (check == true)
+                if (check)
                 {
                     Thread checkVersion = new Thread(delegate()
                     {
