@@ -64,7 +64,7 @@ namespace wWPFCore {
 			 new FrameworkPropertyMetadata(typeof(MUI_Window)));
 
 			//事件掛鉤
-			ScriptCommand();
+			RegisterCommandBindings();
 		}
 
 		#endregion ctor
@@ -74,7 +74,7 @@ namespace wWPFCore {
 		/// Class bindings apply to every MUI_Window, and each handler receives the window as
 		/// sender.
 		/// </summary>
-		private static void ScriptCommand() {
+		private static void RegisterCommandBindings() {
 			CommandManager.RegisterClassCommandBinding(typeof(MUI_Window),
 				new CommandBinding(DragCommand, Execute_DragCommand));
 
@@ -97,51 +97,50 @@ namespace wWPFCore {
 		private static void Execute_DragCommand(
 			object sender, ExecutedRoutedEventArgs e) {
 			// 只左鍵時做移動
-			var winxx = sender as MUI_Window;
+			var window = sender as MUI_Window;
 			// DragMove throws unless the left mouse button is down, so the drag is tried only
 			// while it is pressed.
-			if (winxx != null && Mouse.LeftButton == MouseButtonState.Pressed) {
-				winxx.DragMove();
+			if (window != null && Mouse.LeftButton == MouseButtonState.Pressed) {
+				window.DragMove();
 			}
 		}
 
 		private static void Execute_MinimizeCommand(
 			object sender, ExecutedRoutedEventArgs e) {
-			var IOWin = sender as MUI_Window;
-			if (IOWin != null) {
-				IOWin.WindowState = System.Windows.WindowState.Minimized;
+			var window = sender as MUI_Window;
+			if (window != null) {
+				window.WindowState = System.Windows.WindowState.Minimized;
 			}
 		}
 
 		private static void Execute_MaximizeCommand(
 			object sender, ExecutedRoutedEventArgs e) {
-			var window_main2 = sender as MUI_Window;
-			if (window_main2 != null) {
-				window_main2.WindowState = System.Windows.WindowState.Maximized;
+			var window = sender as MUI_Window;
+			if (window != null) {
+				window.WindowState = System.Windows.WindowState.Maximized;
 			}
 		}
 
 		private static void Execute_RestoreCommand(
 			object sender, ExecutedRoutedEventArgs e) {
-			var IOWin = sender as MUI_Window;
-			if (IOWin != null) {
-				IOWin.WindowState = System.Windows.WindowState.Normal;
+			var window = sender as MUI_Window;
+			if (window != null) {
+				window.WindowState = System.Windows.WindowState.Normal;
 			}
 		}
 
 		private static void Execute_CloseCommand(
 			object sender, ExecutedRoutedEventArgs e) {
 
-			Application thisApp = Application.Current;
 			// Shuts down the whole application, not only this window.
-			thisApp.Shutdown();
+			Application.Current.Shutdown();
 		}
 
 		private static void Execute_TitleDbClickCommand(
 			object sender, ExecutedRoutedEventArgs e) {
-			var IOWin = sender as MUI_Window;
+			var window = sender as MUI_Window;
 			// Toggles between maximized and normal.
-			if (IOWin.WindowState == WindowState.Maximized) {
+			if (window.WindowState == WindowState.Maximized) {
 				Execute_RestoreCommand(sender, e);
 			} else {
 				Execute_MaximizeCommand(sender, e);
