@@ -48,8 +48,8 @@ namespace wWPFCore {
 
 						// 顯示偵視頁面
 						System.Xml.XmlElement item = tabList.SelectedItem as System.Xml.XmlElement;
-						string xx = item["Feature"].Attributes["Page"].Value.ToString();
-						to_UcPage(xx);
+						string page = item["Feature"].Attributes["Page"].Value;
+						NavigateToPage(page);
 					}
 
 				} catch {
@@ -61,19 +61,19 @@ namespace wWPFCore {
 		/// 導覽至指定頁面
 		/// </summary>
 		/// <param name="fileName"></param>
-		private void to_UcPage(string fileName) {
+		private void NavigateToPage(string fileName) {
 			object newPage = null;
 
 			// Create the ScanPage class here.
 			// Check if the page has been created.
-			var AssemblyName = System.Reflection.Assembly.GetEntryAssembly().GetName().Name;
-			var PageName = Path.GetFileNameWithoutExtension(fileName);
-			newPage = ScanPages.Find(obj => obj.GetType().FullName == AssemblyName + ".ucNull" + PageName);
+			var assemblyName = System.Reflection.Assembly.GetEntryAssembly().GetName().Name;
+			var pageName = Path.GetFileNameWithoutExtension(fileName);
+			newPage = ScanPages.Find(obj => obj.GetType().FullName == assemblyName + ".ucNull" + pageName);
 
 			if (newPage == null) {
 				// For an entry assembly named App and a file "Pages/Scan.xaml", this looks up the
 				// type App.ucNullScan.
-				Type type = System.Reflection.Assembly.GetEntryAssembly().GetType(AssemblyName + ".ucNull" + PageName);
+				Type type = System.Reflection.Assembly.GetEntryAssembly().GetType(assemblyName + ".ucNull" + pageName);
 
 				if (type != null) {
 					// The page type needs a public parameterless constructor.
@@ -93,7 +93,7 @@ namespace wWPFCore {
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		void ucPage_FakeNavigating(object sender, System.Windows.Navigation.NavigationEventArgs e) {
+		void ucPage_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e) {
 			// Navigated fires after each navigation; the index is stored so the next slide
 			// direction can be chosen by comparison with it.
 			SlideFrameAnimation((FrameworkElement)sender, _oldTabIndex, this.tabList.SelectedIndex, true);
@@ -111,11 +111,11 @@ namespace wWPFCore {
 		/// <param name="newIndex"></param>
 		/// <param name="slideRight"></param>
 		void SlideFrameAnimation(FrameworkElement frame, int oldIndex, int newIndex, bool slideRight) {
-			string Storyboardcurrent = oldIndex < newIndex ? "SlideUp" : "ClearUp";
-			System.Windows.VisualStateManager.GoToState(frame, Storyboardcurrent, true);
+			string stateName = oldIndex < newIndex ? "SlideUp" : "ClearUp";
+			System.Windows.VisualStateManager.GoToState(frame, stateName, true);
 
-			Storyboardcurrent = oldIndex > newIndex ? "SlideUp" : "ClearUp";
-			System.Windows.VisualStateManager.GoToState(frame, Storyboardcurrent, true);
+			stateName = oldIndex > newIndex ? "SlideUp" : "ClearUp";
+			System.Windows.VisualStateManager.GoToState(frame, stateName, true);
 		}
 
 		/// <summary>
@@ -142,7 +142,7 @@ namespace wWPFCore {
 			// 當切換時需要執行的動作
 			this.contentFrame.NavigationService.Navigating += new System.Windows.Navigation.NavigatingCancelEventHandler(ucPage_Navigating);
 			// Hooked after InitializeComponent, because contentFrame exists only from that point.
-			this.contentFrame.NavigationService.Navigated += new System.Windows.Navigation.NavigatedEventHandler(ucPage_FakeNavigating);
+			this.contentFrame.NavigationService.Navigated += new System.Windows.Navigation.NavigatedEventHandler(ucPage_Navigated);
 
 		}
 
@@ -153,9 +153,9 @@ namespace wWPFCore {
 		private void BtMenu_Click(object sender, RoutedEventArgs e) {
 			Button bt = (Button)sender;
 			// The tab index comes from the element's "index" attribute.
-			int tagx  = Convert.ToInt32(((System.Xml.XmlElement)bt.DataContext).Attributes["index"].Value);
-			SelectedTab = tagx;
-			to_UcPage((bt.Tag as System.Xml.XmlAttribute).Value);
+			int index = Convert.ToInt32(((System.Xml.XmlElement)bt.DataContext).Attributes["index"].Value);
+			SelectedTab = index;
+			NavigateToPage((bt.Tag as System.Xml.XmlAttribute).Value);
 		}
 
 		public IEnumerable ItemsSource {
@@ -178,9 +178,9 @@ namespace wWPFCore {
 			System.Windows.Controls.ListViewItem item = (System.Windows.Controls.ListViewItem)sender;
 			System.Xml.XmlElement x = (System.Xml.XmlElement)item.DataContext;
 			// Parses the "index" attribute; a missing attribute or non-numeric text throws here.
-			int tagx = Convert.ToInt32(x.Attributes["index"].Value);
-			SelectedTab = tagx;
-			to_UcPage(x["Feature"].Attributes["Page"].Value);
+			int index = Convert.ToInt32(x.Attributes["index"].Value);
+			SelectedTab = index;
+			NavigateToPage(x["Feature"].Attributes["Page"].Value);
 		}
 	}
 }
