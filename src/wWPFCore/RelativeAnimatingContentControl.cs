@@ -6,7 +6,7 @@ using System.Windows.Media.Animation;
 
 namespace wWPFCore
 {
-    public partial class RelativeAnimatingContentControl : ContentControl
+    public class RelativeAnimatingContentControl : ContentControl
     {
         private enum RelativeType
         {
@@ -18,13 +18,13 @@ namespace wWPFCore
         /// Last measured size. Zero is never stored here, so scaling never runs against an
         /// unmeasured control.
         /// </summary>
-        private double _widthOrHeight;
+        private double _width;
         private double _height;
         /// <summary>
         /// Built once, on the first non-zero size. Later size changes only reapply the entries and
         /// never scan the states again.
         /// </summary>
-        private List<AnimationBase> _escapes;
+        private List<AnimationBase> _animations;
 
         public RelativeAnimatingContentControl()
         {
@@ -37,13 +37,13 @@ namespace wWPFCore
             // last scaled values.
             if ((e != null) && e.NewSize.Height > 0 && e.NewSize.Width > 0)
             {
-                this._widthOrHeight = e.NewSize.Width;
+                this._width = e.NewSize.Width;
                 this._height = e.NewSize.Height;
 
                 // Clips to the control's own bounds, so content animated past the edges is not
                 // drawn outside the control.
                 var clip = new RectangleGeometry();
-                clip.Rect = new Rect(0, 0, this._widthOrHeight, this._height);
+                clip.Rect = new Rect(0, 0, this._width, this._height);
                 this.Clip = clip;
 
                 ReadAnimations();
@@ -52,13 +52,13 @@ namespace wWPFCore
 
         private void ReadAnimations()
         {
-            if (this._height > 0 && this._widthOrHeight > 0)
+            if (this._height > 0 && this._width > 0)
             {
                 // The scan runs only once because Apply overwrites the marked values. After the
                 // first Apply the marker fractions are gone and could not be parsed again.
-                if (this._escapes == null)
+                if (this._animations == null)
                 {
-                    this._escapes = new List<AnimationBase>();
+                    this._animations = new List<AnimationBase>();
 
                     foreach (VisualStateGroup item in VisualStateManager.GetVisualStateGroups(this))
                     {
@@ -88,15 +88,15 @@ namespace wWPFCore
                     }
                 }
 
-                this.OnContentControlSizeChanged();
+                this.ApplyAnimations();
             }
         }
 
-        private void OnContentControlSizeChanged()
+        private void ApplyAnimations()
         {
-            foreach (var item in this._escapes)
+            foreach (var item in this._animations)
             {
-                item.Apply(_widthOrHeight, _height);
+                item.Apply(_width, _height);
             }
         }
 
@@ -110,7 +110,7 @@ namespace wWPFCore
                 var result = ScaledAnimation<DoubleKeyFrame>.TryParseAnchor(keyFrame.Value);
                 if (result.HasValue)
                 {
-                    this._escapes.Add(new KeyFrameAnimation(result.Value, keyFrame));
+                    this._animations.Add(new KeyFrameAnimation(result.Value, keyFrame));
                 }
             }
         }
@@ -125,7 +125,7 @@ namespace wWPFCore
                 var result = ScaledAnimation<DoubleAnimation>.TryParseAnchor(doubleAnimationItem.To.Value);
                 if (result.HasValue)
                 {
-                    this._escapes.Add(new ToAnimation(result.Value, doubleAnimationItem));
+                    this._animations.Add(new ToAnimation(result.Value, doubleAnimationItem));
                 }
             }
 
@@ -134,14 +134,13 @@ namespace wWPFCore
                 var result = ScaledAnimation<DoubleAnimation>.TryParseAnchor(doubleAnimationItem.From.Value);
                 if (result.HasValue)
                 {
-                    this._escapes.Add(new FromAnimation(result.Value, doubleAnimationItem));
+                    this._animations.Add(new FromAnimation(result.Value, doubleAnimationItem));
                 }
             }
         }
 
-        private abstract partial class AnimationBase
+        private abstract class AnimationBase
         {
-            private double _value;
             private RelativeType _relativeType;
 
             public AnimationBase(RelativeType relativeType)
@@ -218,13 +217,12 @@ namespace wWPFCore
                 // The fraction is measured from the floor, so on negative values the marker is
                 // counted from below. For example, -49.9 has a fraction of 0.1, means width, and
                 // adjusts to -50.
-                double part = System.Math.Floor(tryValue);
-                double hold = tryValue - part;
+                double fraction = tryValue - System.Math.Floor(tryValue);
                 // The tolerance absorbs floating-point error in values such as 50.1 that come from
                 // markup.
-                if (hold >= 0.09999100000000001 && hold <= 0.100009)
+                if (fraction >= 0.09999100000000001 && fraction <= 0.100009)
                     return RelativeType.Width;
-                else if (hold >= 0.199991 && hold <= 0.20000900000000002)
+                else if (fraction >= 0.199991 && fraction <= 0.20000900000000002)
                     return RelativeType.Height;
                 return null;
             }
@@ -234,9 +232,9 @@ namespace wWPFCore
             public override void Apply(double width, double height)
             {
                 // Any type other than Width scales by height.
-                double use = this.GetRelativeType() == RelativeType.Width ? width : height;
+                double size = this.GetRelativeType() == RelativeType.Width ? width : height;
 
-                this.ApplyScaled(use);
+                this.ApplyScaled(size);
             }
 
             private void ApplyScaled(double value)
@@ -247,7 +245,7 @@ namespace wWPFCore
             #endregion
         }
 
-        private sealed partial class FromAnimation : ScaledAnimation<DoubleAnimation>
+        private sealed class FromAnimation : ScaledAnimation<DoubleAnimation>
         {
             public FromAnimation(RelativeType relativeType, DoubleAnimation keyFrame) : base(relativeType, keyFrame)
             {
@@ -264,7 +262,7 @@ namespace wWPFCore
             }
         }
 
-        private sealed partial class ToAnimation : ScaledAnimation<DoubleAnimation>
+        private sealed class ToAnimation : ScaledAnimation<DoubleAnimation>
         {
             public ToAnimation(RelativeType relativeType, DoubleAnimation keyFrame) : base(relativeType, keyFrame)
             {
@@ -281,7 +279,7 @@ namespace wWPFCore
             }
         }
 
-        private sealed partial class KeyFrameAnimation : ScaledAnimation<DoubleKeyFrame>
+        private sealed class KeyFrameAnimation : ScaledAnimation<DoubleKeyFrame>
         {
             public KeyFrameAnimation(RelativeType relativeType, DoubleKeyFrame keyFrame) : base(relativeType, keyFrame)
             {
