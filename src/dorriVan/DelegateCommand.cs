@@ -21,9 +21,9 @@ namespace dorriVan
 
         public bool CanExecute(object parameter)
         {
-            bool temp = canExecute(parameter);
-            if (canExecuteCache != temp) {
-                canExecuteCache = temp;
+            bool canExecuteNow = canExecute(parameter);
+            if (canExecuteCache != canExecuteNow) {
+                canExecuteCache = canExecuteNow;
 
                 if (CanExecuteChanged != null)
                     CanExecuteChanged(this, new EventArgs());

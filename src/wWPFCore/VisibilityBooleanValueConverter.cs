@@ -15,11 +15,11 @@ namespace wWPFCore
         {
             if (value != null)
             {
-                bool r;
-                bool.TryParse(parameter as string, out r);
-                var temp = (Visibility)value;
+                bool invert;
+                bool.TryParse(parameter as string, out invert);
+                var visibility = (Visibility)value;
 
-                return r ? !(temp == Visibility.Visible) : temp == Visibility.Visible;
+                return invert ? !(visibility == Visibility.Visible) : visibility == Visibility.Visible;
             }
 
             return false;
@@ -30,9 +30,9 @@ namespace wWPFCore
             // A parameter of "true" inverts, as in Convert; false maps to Collapsed, never Hidden.
             if (value != null)
             {
-                bool r;
-                bool.TryParse(parameter as string, out r);
-                return (bool)value != r ? Visibility.Visible : Visibility.Collapsed;
+                bool invert;
+                bool.TryParse(parameter as string, out invert);
+                return (bool)value != invert ? Visibility.Visible : Visibility.Collapsed;
             }
             return Visibility.Collapsed;
         }
