@@ -109,11 +109,6 @@ namespace wWP7
         private ZuneParams zuneParams;
 
         /// <summary>
-        /// Holds the entry targeted by the latest GetDetails request.
-        /// </summary>
-        private AppEntry appEntry;
-
-        /// <summary>
         /// ZuneBrowse class constructor
         /// </summary>
         public ZuneBrowse()
@@ -477,7 +472,6 @@ namespace wWP7
             // through this dispatcher.
             dorriVan.DispatcherHelper.Dispatcher.BeginInvoke((Action)(() =>
                     {
-                        this.appEntry = appEntry;
                         try
                         {
                             // Relative URL is resolved against the Store from the most recent

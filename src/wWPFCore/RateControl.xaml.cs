@@ -60,7 +60,7 @@ namespace wWPFCore {
 				return (double)GetValue(ValueProperty);
 			}
 			set {
-				SetValue(ValueProperty, value); ;
+				SetValue(ValueProperty, value);
 			}
 		}
 		#endregion
